@@ -701,9 +701,7 @@ public class MenuController : MonoBehaviour {
                     GUILayout.Space(10 * wUp);
                     if (!chooseFromDecks && !drawPlayersDecks)
                     {
-                        // buttonWidth and buttonHeight already include wUp, so here the scale is
-                        // applied twice.
-                        if (GUILayout.Button("edit", mainMenuStyle, GUILayout.Width(buttonWidth * wUp), GUILayout.Height(buttonHeight * wUp)))
+                        if (GUILayout.Button("edit", mainMenuStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)))
                         {
                             deckController.EditDeck(c.ToString(), d);
                             choosedAction = 21;
@@ -711,7 +709,7 @@ public class MenuController : MonoBehaviour {
                     }
                     else
                     {
-                        if (GUILayout.Button("choose", mainMenuStyle, GUILayout.Width(buttonWidth * wUp), GUILayout.Height(buttonHeight * wUp)))
+                        if (GUILayout.Button("choose", mainMenuStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)))
                         {
                             selectedDeck = c.ToString();
                             chooseFromDecks = false;
