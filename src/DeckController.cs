@@ -13,7 +13,7 @@ public class DeckController : MonoBehaviour {
 	public bool drawCards = false;
 	public string choosedHero = string.Empty;
 	public string editingDeckKey = string.Empty;
-	public List<Texture> reservedCars = new List<Texture>();
+	public List<Texture> reservedCards = new List<Texture>();
 	// 0: no card's info; else the card's index + 1.
 	public int drawCardInfoIndex = 0;
 
@@ -24,12 +24,12 @@ public class DeckController : MonoBehaviour {
 	public void EditDeck (string number, string hero) {
 		editingDeckKey = "dhero_" + number;
 		choosedHero = hero;
-		reservedCars = new List<Texture>();
+		reservedCards = new List<Texture>();
 		for (int i = 0; i < 5; i++) {
 			string cardName = PlayerPrefs.GetString(editingDeckKey + "_c" + i.ToString());
 			for (int h = 0; h < cards.Length; h++) {
 				if (cards[h].name == cardName) {
-					reservedCars.Add(cards[h]);
+					reservedCards.Add(cards[h]);
 				}
 			}
 		}
@@ -54,16 +54,16 @@ public class DeckController : MonoBehaviour {
 			if (GUILayout.Button(cards[i], scrollStyle)) {
 				if (Event.current.button == 1) {
 					drawCardInfoIndex = i + 1;
-				} else if (!reservedCars.Contains(cards[i]) && reservedCars.Count < 5) {
-					reservedCars.Add(cards[i]);
+				} else if (!reservedCards.Contains(cards[i]) && reservedCards.Count < 5) {
+					reservedCards.Add(cards[i]);
 				}
 			}
 		}
 		GUILayout.EndHorizontal();
 		GUILayout.BeginHorizontal(scrollStyle);
-		foreach (Texture card in reservedCars.ToArray()) {
+		foreach (Texture card in reservedCards.ToArray()) {
 			if (GUILayout.Button(card, scrollStyle) && Event.current.button == 0) {
-				reservedCars.Remove(card);
+				reservedCards.Remove(card);
 			}
 		}
 		GUILayout.EndHorizontal();
@@ -78,6 +78,6 @@ public class DeckController : MonoBehaviour {
 		drawCards = false;
 		choosedHero = string.Empty;
 		editingDeckKey = string.Empty;
-		reservedCars = new List<Texture>();
+		reservedCards = new List<Texture>();
 	}
 }

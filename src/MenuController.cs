@@ -777,7 +777,7 @@ public class MenuController : MonoBehaviour {
 			GUI.Label(new Rect(mainMenuStartX, mainMenuStartY + buttonHeight + buttonSpace, buttonWidth, buttonHeight * 7), "Now select 5 cards to your deck. You can't have same card in the deck. Left mouse click on card will add that card to your deck. Right click will show info about the card. To remove card from deck, simply left click on card in your deck.");
 			// Save appears only once exactly 5 cards are reserved, which keeps every stored deck
 			// at five cards.
-			if (deckController.reservedCars.Count == 5) {
+			if (deckController.reservedCards.Count == 5) {
 				if (GUI.Button(new Rect(mainMenuStartX, mainMenuStartY + 205, buttonWidth, buttonHeight), "Save Deck", mainMenuStyle)) {
 					deckController.drawCardInfoIndex = 0;
 					// An empty editingDeckKey means a new deck, which gets the next number.
@@ -787,13 +787,13 @@ public class MenuController : MonoBehaviour {
 						int decksamount = pd + 1;
 						PlayerPrefs.SetInt("PlayerDecks", decksamount);
 						PlayerPrefs.SetString("dhero_" + decksamount.ToString(), deckController.choosedHero);
-						for (int i=0; i<deckController.reservedCars.Count; i++) {
-							PlayerPrefs.SetString("dhero_" + decksamount.ToString() + "_c" + i.ToString(), deckController.reservedCars[i].name.ToString());
+						for (int i=0; i<deckController.reservedCards.Count; i++) {
+							PlayerPrefs.SetString("dhero_" + decksamount.ToString() + "_c" + i.ToString(), deckController.reservedCards[i].name.ToString());
 						}
 					} else {
 						PlayerPrefs.SetString(deckController.editingDeckKey, deckController.choosedHero);
-						for (int i=0; i<deckController.reservedCars.Count; i++) {
-							PlayerPrefs.SetString(deckController.editingDeckKey + "_c" + i.ToString(), deckController.reservedCars[i].name.ToString());
+						for (int i=0; i<deckController.reservedCards.Count; i++) {
+							PlayerPrefs.SetString(deckController.editingDeckKey + "_c" + i.ToString(), deckController.reservedCards[i].name.ToString());
 						}
 					}
 					PlayerPrefs.Save();
@@ -807,7 +807,7 @@ public class MenuController : MonoBehaviour {
 						// Removing the dhero key is what makes the list skip this deck. The card
 						// keys are removed by index from the current selection.
 						PlayerPrefs.DeleteKey(deckController.editingDeckKey);
-						for (int i=0; i<deckController.reservedCars.Count; i++) {
+						for (int i=0; i<deckController.reservedCards.Count; i++) {
 							PlayerPrefs.DeleteKey(deckController.editingDeckKey + "_c" + i.ToString());
 						}
 						PlayerPrefs.Save();
