@@ -49,16 +49,16 @@ public class MenuController : MonoBehaviour {
 	public string[] mpGridGames = new String[] { "skirmish", "co-op" };
 	public string[] mpSkirmishGames = new String[] { "2", "3", "4" };
 	public string[] spGridGames = new String[] { "deathmatch", "horde" };
-	public string[] spDificulties = new String[] { "easy", "normal", "hard" };
+	public string[] spDifficulties = new String[] { "easy", "normal", "hard" };
 	public string[] mpCoopGames = new String[] { "1 VS 2", "2 VS 2", "1 VS 3" };
 	public string teamsString = "2";
 	public string skirmishPlayersString = "2";
 	public int players = 2;
 	public string coopGameName = "Co-op";
 	public Vector2 scrollHosts;
-	public int selectedMPGrindInt = 0;
+	public int selectedMPGridInt = 0;
 	public int selectedSkirmishGridInt = 0;
-	public int selectedSPGrindInt = 0;
+	public int selectedSPGridInt = 0;
 	public int selectedDifficulty = 1;
 	public int selectedCoopGridInt = 0;
 
@@ -395,18 +395,18 @@ public class MenuController : MonoBehaviour {
 			GUILayout.Label("Choose mode");
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal(deckController.scrollStyle);
-			selectedSPGrindInt = GUILayout.SelectionGrid(selectedSPGrindInt, spGridGames, 1);
+			selectedSPGridInt = GUILayout.SelectionGrid(selectedSPGridInt, spGridGames, 1);
 			GUILayout.EndHorizontal();
             // The grid offers only indices 0 and 1, so this test always passes.
-            if (selectedSPGrindInt != 2)
+            if (selectedSPGridInt != 2)
             {
-                if (selectedSPGrindInt == 0)
+                if (selectedSPGridInt == 0)
                 {
                     GUILayout.BeginHorizontal();
                     GUILayout.Label("Difficulty");
                     GUILayout.EndHorizontal();
                     GUILayout.BeginHorizontal(deckController.scrollStyle);
-                    selectedDifficulty = GUILayout.SelectionGrid(selectedDifficulty, spDificulties, 1);
+                    selectedDifficulty = GUILayout.SelectionGrid(selectedDifficulty, spDifficulties, 1);
                     GUILayout.EndHorizontal();
                     GUILayout.Space(5);
                     // This creates a copy of the button style, so tinting it green leaves the
@@ -442,7 +442,7 @@ public class MenuController : MonoBehaviour {
                         GUILayout.EndHorizontal();
                     }
                 }
-                else if (selectedSPGrindInt == 1)
+                else if (selectedSPGridInt == 1)
                 {
                     GUIStyle greenButton = new GUIStyle(GUI.skin.button);
                     greenButton.normal.textColor = Color.green;
@@ -500,9 +500,9 @@ public class MenuController : MonoBehaviour {
 			GUILayout.Label("Create game");
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal(deckController.scrollStyle);
-			selectedMPGrindInt = GUILayout.SelectionGrid(selectedMPGrindInt, mpGridGames, 2);
+			selectedMPGridInt = GUILayout.SelectionGrid(selectedMPGridInt, mpGridGames, 2);
 			GUILayout.EndHorizontal();
-			if (selectedMPGrindInt == 0) {
+			if (selectedMPGridInt == 0) {
 				// Called on every frame while this mode is selected, so co-op state is cleared
 				// continuously whenever skirmish is shown.
 				ResetCoop();
@@ -538,7 +538,7 @@ public class MenuController : MonoBehaviour {
 					GUILayout.EndHorizontal();
 				}
 			}
-			else if (selectedMPGrindInt == 1) {
+			else if (selectedMPGridInt == 1) {
 				// Resets coopPlayers to 0 on every frame. The selection below sets it again before
 				// the button is drawn.
 				ResetCoop();
