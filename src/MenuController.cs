@@ -379,15 +379,14 @@ public class MenuController : MonoBehaviour {
 		float buttonHeight = 30 * wUp;
         float buttonSpace = 5 * wUp;
         float deckwidth = 160 * wUp;
-		float areaWidth = Screen.width * 0.3f + 10;
-		float areaStartX = 10;
-		float areaStartY = Screen.width - areaWidth - 10;
+		float areaStartX = Screen.width * 0.3f + 10;
+		float areaStartY = 10;
+		float areaWidth = Screen.width - areaStartX - 10;
 
 
 
-		// The Rect is filled as x = areaWidth, y = areaStartX, width = areaStartY. Example: on a
-		// 1280 wide screen the panel starts at x 394, y 10, and is 876 wide.
-		GUILayout.BeginArea(new Rect(areaWidth, areaStartX, areaStartY, Screen.height - 20), deckController.scrollStyle);
+		// Example: on a 1280 wide screen the panel starts at x 394, y 10, and is 876 wide.
+		GUILayout.BeginArea(new Rect(areaStartX, areaStartY, areaWidth, Screen.height - 20), deckController.scrollStyle);
 		// Mode choices are hidden while deck picking is open, so only one panel takes the area at
 		// a time.
 		if (!drawPlayersDecks && !Network.isClient && !Network.isServer) {
@@ -489,11 +488,11 @@ public class MenuController : MonoBehaviour {
 		float buttonHeight = 30 * wUp;
 		float buttonSpace = 5 * wUp;
 		float deckwidth = 160 * wUp;
-		float areaWidth = Screen.width * 0.3f + 10;
-		float areaStartX = 10;
-		float areaStartY = Screen.width - areaWidth - 10;
+		float areaStartX = Screen.width * 0.3f + 10;
+		float areaStartY = 10;
+		float areaWidth = Screen.width - areaStartX - 10;
 		
-		GUILayout.BeginArea(new Rect(areaWidth, areaStartX, areaStartY, Screen.height - 20), deckController.scrollStyle);
+		GUILayout.BeginArea(new Rect(areaStartX, areaStartY, areaWidth, Screen.height - 20), deckController.scrollStyle);
 		// Creating a game is offered only while not yet connected as host or client.
 		if (!drawPlayersDecks && !Network.isClient && !Network.isServer) {
 			GUILayout.BeginHorizontal();
