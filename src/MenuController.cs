@@ -215,8 +215,7 @@ public class MenuController : MonoBehaviour {
                         // GetInt returns 0 when the key is missing, so the first deck gets number
                         // 1 and deck numbers start at 1. Example: 2 saved decks give the new deck
                         // number 3.
-                        int pd = PlayerPrefs.GetInt("PlayerDecks");
-                        int decksamount = pd + 1;
+                        int decksamount = PlayerPrefs.GetInt("PlayerDecks") + 1;
                         // The hero order has to match the heroTexture indices used in
                         // DrawPlayersDecks: erghar is 0 and arkvahl is 3.
                         string[] heroes = new string[] { "erghar", "therius", "rothal", "arkvahl" };
@@ -237,7 +236,7 @@ public class MenuController : MonoBehaviour {
                             }
                             // Cards are stored by texture name under dhero_N_c0 to dhero_N_c4.
                             // DrawPlayersDecks matches these names against deckController.cards.
-                            PlayerPrefs.SetString("dhero_" + decksamount.ToString() + "_c" + i.ToString(), cards[card].name.ToString());
+                            PlayerPrefs.SetString("dhero_" + decksamount.ToString() + "_c" + i.ToString(), cards[card].name);
                             usedCards.Add(cards[card]);
                         }
                         PlayerPrefs.Save();
@@ -375,10 +374,6 @@ public class MenuController : MonoBehaviour {
 		// Scale factor from the 1280 reference width. Example: a 1920 wide screen gives 1.5, so a
 		// 120 button becomes 180.
 		float wUp = Screen.width / originalWidth;
-		float buttonWidth = 120 * wUp;
-		float buttonHeight = 30 * wUp;
-        float buttonSpace = 5 * wUp;
-        float deckwidth = 160 * wUp;
 		float areaStartX = Screen.width * 0.3f + 10;
 		float areaStartY = 10;
 		float areaWidth = Screen.width - areaStartX - 10;
@@ -484,10 +479,6 @@ public class MenuController : MonoBehaviour {
 		GUIStyle labelStyle = GUI.skin.label;
 		labelStyle.alignment = TextAnchor.MiddleLeft;
 		float wUp = Screen.width / originalWidth;
-		float buttonWidth = 120 * wUp;
-		float buttonHeight = 30 * wUp;
-		float buttonSpace = 5 * wUp;
-		float deckwidth = 160 * wUp;
 		float areaStartX = Screen.width * 0.3f + 10;
 		float areaStartY = 10;
 		float areaWidth = Screen.width - areaStartX - 10;
@@ -635,11 +626,8 @@ public class MenuController : MonoBehaviour {
 			// is set again after the scroll view.
 			RestoreMatrix();
 			float wUp = Screen.width / originalWidth;
-			int decksAmount = 3;
 			float buttonWidth = 200 * wUp;
             float buttonHeight = 250 * wUp;
-			float buttonSpace = 10 * wUp;
-			float buttonSpaceHeight = buttonWidth + buttonSpace;
 			float areaWidth = 850 * wUp;
             float areaHeight = Screen.height - 20;
 			float areaStartX = (Screen.width * 0.3f) - areaWidth / 2 + 445 * wUp;
@@ -647,8 +635,7 @@ public class MenuController : MonoBehaviour {
             scrollPositionDecks = GUI.BeginScrollView(new Rect(areaStartX, areaStartY, areaWidth, areaHeight), scrollPositionDecks, new Rect(0, 0, areaWidth - 20, buttonHeight * (PlayerPrefs.GetInt("PlayerDecks"))));
             for (int i = 1; i <= PlayerPrefs.GetInt("PlayerDecks"); i++)
             {
-                int c = i;
-                string d = PlayerPrefs.GetString("dhero_" + c.ToString());
+                string d = PlayerPrefs.GetString("dhero_" + i.ToString());
 
                 // A deleted deck keeps its number, but its dhero key is gone and reads as empty,
                 // so it is skipped. PlayerDecks is never lowered.
@@ -682,12 +669,12 @@ public class MenuController : MonoBehaviour {
                         // click selects the deck number and closes the picker.
                         if (!chooseFromDecks && !drawPlayersDecks)
                         {
-                            deckController.EditDeck(c.ToString(), d);
+                            deckController.EditDeck(i.ToString(), d);
                             choosedAction = 21;
                         }
                         else
                         {
-                            selectedDeck = c.ToString();
+                            selectedDeck = i.ToString();
                             chooseFromDecks = false;
                             drawPlayersDecks = false;
                         }
@@ -702,7 +689,7 @@ public class MenuController : MonoBehaviour {
                     {
                         if (GUILayout.Button("edit", mainMenuStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)))
                         {
-                            deckController.EditDeck(c.ToString(), d);
+                            deckController.EditDeck(i.ToString(), d);
                             choosedAction = 21;
                         }
                     }
@@ -710,7 +697,7 @@ public class MenuController : MonoBehaviour {
                     {
                         if (GUILayout.Button("choose", mainMenuStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)))
                         {
-                            selectedDeck = c.ToString();
+                            selectedDeck = i.ToString();
                             chooseFromDecks = false;
                             drawPlayersDecks = false;
                         }
@@ -730,12 +717,12 @@ public class MenuController : MonoBehaviour {
                                 {
                                     if (!chooseFromDecks && !drawPlayersDecks)
                                     {
-                                        deckController.EditDeck(c.ToString(), d);
+                                        deckController.EditDeck(i.ToString(), d);
                                         choosedAction = 21;
                                     }
                                     else
                                     {
-                                        selectedDeck = c.ToString();
+                                        selectedDeck = i.ToString();
                                         chooseFromDecks = false;
                                         drawPlayersDecks = false;
                                     }
@@ -782,17 +769,16 @@ public class MenuController : MonoBehaviour {
 					// An empty editingDeckKey means a new deck, which gets the next number.
 					// Otherwise the deck being edited is overwritten under its existing key.
 					if (deckController.editingDeckKey == string.Empty) {
-						int pd = PlayerPrefs.GetInt("PlayerDecks");
-						int decksamount = pd + 1;
+						int decksamount = PlayerPrefs.GetInt("PlayerDecks") + 1;
 						PlayerPrefs.SetInt("PlayerDecks", decksamount);
 						PlayerPrefs.SetString("dhero_" + decksamount.ToString(), deckController.choosedHero);
 						for (int i=0; i<deckController.reservedCards.Count; i++) {
-							PlayerPrefs.SetString("dhero_" + decksamount.ToString() + "_c" + i.ToString(), deckController.reservedCards[i].name.ToString());
+							PlayerPrefs.SetString("dhero_" + decksamount.ToString() + "_c" + i.ToString(), deckController.reservedCards[i].name);
 						}
 					} else {
 						PlayerPrefs.SetString(deckController.editingDeckKey, deckController.choosedHero);
 						for (int i=0; i<deckController.reservedCards.Count; i++) {
-							PlayerPrefs.SetString(deckController.editingDeckKey + "_c" + i.ToString(), deckController.reservedCards[i].name.ToString());
+							PlayerPrefs.SetString(deckController.editingDeckKey + "_c" + i.ToString(), deckController.reservedCards[i].name);
 						}
 					}
 					PlayerPrefs.Save();
@@ -852,15 +838,13 @@ public class MenuController : MonoBehaviour {
 		SetMatrix();
 		DrawBackButton(0);
 		if (GUI.Button(new Rect(mainMenuStartX, mainMenuStartY + buttonHeight + buttonSpace, buttonWidth, buttonHeight), "Save options", mainMenuStyle)) {
-			int resolution = selectedOptionsResolution;
 			// Only the upper bound is checked before indexing; selection grid values are never
 			// negative.
-			if (optionsResolutions.Length > resolution) {
-				Screen.SetResolution(optionsResolutionsWidth[resolution], optionsResolutionsHeight[resolution], fullscreen);
+			if (optionsResolutions.Length > selectedOptionsResolution) {
+				Screen.SetResolution(optionsResolutionsWidth[selectedOptionsResolution], optionsResolutionsHeight[selectedOptionsResolution], fullscreen);
 			}
-			int q = selectedOptionsQuality;
-			if (optionsQuality.Length > q) {
-				QualitySettings.SetQualityLevel(q);
+			if (optionsQuality.Length > selectedOptionsQuality) {
+				QualitySettings.SetQualityLevel(selectedOptionsQuality);
 			}
 			Screen.fullScreen = fullscreen;
             if (profileName != string.Empty)
