@@ -635,28 +635,28 @@ public class MenuController : MonoBehaviour {
             scrollPositionDecks = GUI.BeginScrollView(new Rect(areaStartX, areaStartY, areaWidth, areaHeight), scrollPositionDecks, new Rect(0, 0, areaWidth - 20, buttonHeight * (PlayerPrefs.GetInt("PlayerDecks"))));
             for (int i = 1; i <= PlayerPrefs.GetInt("PlayerDecks"); i++)
             {
-                string d = PlayerPrefs.GetString("dhero_" + i.ToString());
+                string hero = PlayerPrefs.GetString("dhero_" + i.ToString());
 
                 // A deleted deck keeps its number, but its dhero key is gone and reads as empty,
                 // so it is skipped. PlayerDecks is never lowered.
-                if (d != string.Empty)
+                if (hero != string.Empty)
                 {
                     // A hero name that is not recognised falls back to texture 0.
                     int heroTexture = 0;
                     GUILayout.BeginHorizontal(deckController.scrollStyle);
-                    if (d == "erghar")
+                    if (hero == "erghar")
                     {
                         heroTexture = 0;
                     }
-                    else if (d == "therius")
+                    else if (hero == "therius")
                     {
                         heroTexture = 1;
                     }
-                    else if (d == "rothal")
+                    else if (hero == "rothal")
                     {
                         heroTexture = 2;
                     }
-                    else if (d == "arkvahl")
+                    else if (hero == "arkvahl")
                     {
                         heroTexture = 3;
                     }
@@ -669,7 +669,7 @@ public class MenuController : MonoBehaviour {
                         // click selects the deck number and closes the picker.
                         if (!chooseFromDecks && !drawPlayersDecks)
                         {
-                            deckController.EditDeck(i.ToString(), d);
+                            deckController.EditDeck(i.ToString(), hero);
                             choosedAction = 21;
                         }
                         else
@@ -689,7 +689,7 @@ public class MenuController : MonoBehaviour {
                     {
                         if (GUILayout.Button("edit", mainMenuStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)))
                         {
-                            deckController.EditDeck(i.ToString(), d);
+                            deckController.EditDeck(i.ToString(), hero);
                             choosedAction = 21;
                         }
                     }
@@ -717,7 +717,7 @@ public class MenuController : MonoBehaviour {
                                 {
                                     if (!chooseFromDecks && !drawPlayersDecks)
                                     {
-                                        deckController.EditDeck(i.ToString(), d);
+                                        deckController.EditDeck(i.ToString(), hero);
                                         choosedAction = 21;
                                     }
                                     else
